@@ -1,0 +1,138 @@
+using SoldeVex.ZentaRa.Product.HR.Administration.Interfaces;
+using SoldeVex.ZentaRa.Product.Core.BusinessComponent;
+using SoldeVex.ZentaRa.Product.Core.DataContract;
+using SoldeVex.ZentaRa.Product.Core.DataComponent;
+using System.Collections.Generic;
+using System.Linq;
+using System.Data.Objects.SqlClient;
+
+namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
+{
+    public class UserAdministrationConfig : Base
+    {
+        List<base_param_application> data;
+
+        /// <summary>
+        /// Loads every application parameter once at construction, so each property below reads
+        /// this snapshot and later changes in the table are not seen by this instance.
+        /// </summary>
+        public UserAdministrationConfig()
+        {
+            data = Db.base_param_application.Select(a => a).ToList();
+        }
+
+        /// <summary>
+        /// Password length limits, pattern, expiry, history and lock count come back as raw
+        /// parameter rows; callers must read and convert the value themselves.
+        /// </summary>
+        public base_param_application BASE_PWD_MAX_LENGTH
+        {
+            get
+            {
+                // This new instance is always replaced by the lookup result, so an absent
+                // parameter still yields null, not an empty object.
+                var result = new base_param_application();
+                // SingleOrDefault returns null when the parameter name is absent and throws when
+                // the name appears more than once, so callers must handle null and duplicates
+                // break every read.
+                result = data.SingleOrDefault(a => a.param_name == "BASE_PWD_MAX_LENGTH");
+                return result;
+            }
+        }
+
+        public base_param_application BASE_PWD_MIN_LENGTH
+        {
+            get
+            {
+                var result = new base_param_application();
+                result = data.SingleOrDefault(a => a.param_name == "BASE_PWD_MIN_LENGTH");
+                return result;
+            }
+        }
+
+        public base_param_application BASE_PWD_REGEX
+        {
+            get
+            {
+                var result = new base_param_application();
+                result = data.SingleOrDefault(a => a.param_name == "BASE_PWD_REGEX");
+                return result;
+            }
+        }
+
+        public base_param_application BASE_PWD_EXPIRED_DAY
+        {
+            get
+            {
+                var result = new base_param_application();
+                result = data.SingleOrDefault(a => a.param_name == "BASE_PWD_EXPIRED_DAY");
+                return result;
+            }
+        }
+
+        public base_param_application BASE_PWD_HISTORY
+        {
+            get
+            {
+                var result = new base_param_application();
+                result = data.SingleOrDefault(a => a.param_name == "BASE_PWD_HISTORY");
+                return result;
+            }
+        }
+
+        public base_param_application BASE_PWD_LOCK_NUM
+        {
+            get
+            {
+                var result = new base_param_application();
+                result = data.SingleOrDefault(a => a.param_name == "BASE_PWD_LOCK_NUM");
+                return result;
+            }
+        }
+
+        /// <summary>
+        /// User-ID length limits and pattern follow the same lookup rule: null when the parameter
+        /// is missing.
+        /// </summary>
+        public base_param_application BASE_USERID_MAX_LENGTH
+        {
+            get
+            {
+                var result = new base_param_application();
+                result = data.SingleOrDefault(a => a.param_name == "BASE_USERID_MAX_LENGTH");
+                return result;
+            }
+        }
+
+        public base_param_application BASE_USERID_MIN_LENGTH
+        {
+            get
+            {
+                var result = new base_param_application();
+                result = data.SingleOrDefault(a => a.param_name == "BASE_USERID_MIN_LENGTH");
+                return result;
+            }
+        }
+
+        public base_param_application BASE_USERID_REGEX
+        {
+            get
+            {
+                var result = new base_param_application();
+                result = data.SingleOrDefault(a => a.param_name == "BASE_USERID_REGEX");
+                return result;
+            }
+        }
+    }
+
+    /// <summary>
+    /// All = 0 is the no-filter choice next to the three real states.
+    /// </summary>
+    public enum StatusUser
+    {
+        All = 0,
+        Active = 1,
+        NonActive = 2,
+        Locked = 3
+    }
+}
