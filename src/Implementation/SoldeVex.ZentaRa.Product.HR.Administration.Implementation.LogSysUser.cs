@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Data.Objects;
 using System.Linq.Expressions;
 using SoldeVex.Core.Utility;
 using SoldeVex.ZentaRa.Product.Core.BusinessComponent;

@@ -9,7 +9,6 @@ using SoldeVex.ZentaRa.Product.HR.Administration.Entities;
 using SoldeVex.Core.Utility;
 using SoldeVex.Core.Utility.Interfaces;
 using SoldeVex.Core.Utility.Implementations;
-using SoldeVex.ZentaRa.Product.Core.Contracts;
 
 namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
 {
@@ -340,6 +339,9 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
                     // overwrite the result returned to the caller.
                     SolreraResultBisnisModel result_approval = new SolreraResultBisnisModel();
 
+                    // The staged changes are saved first, so EditApproval reads the rows as they
+                    // now stand and does not copy back a row deleted above.
+                    Db.SaveChanges();
                     // This uses userid_current_row, the row being edited, and not ent.user_id.
                     EditApproval(landscape, approval, user_idlogin,userid_current_row, "EDIT", ref result_approval);
                 }

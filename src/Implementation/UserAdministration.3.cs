@@ -3,15 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 
 using System.Data;
-using System.Data.Objects;
 using SoldeVex.ZentaRa.Product.Core.DataContract;
 using SoldeVex.ZentaRa.Product.Core.DataComponent;
-using System.Data.Entity;
 using SoldeVex.ZentaRa.Product.Core.BusinessComponent;
 using SoldeVex.ZentaRa.Product.HR.Administration.Entities;
-using SoldeVex.ZentaRa.Product.HR.Administration.Helpers;
-using System.Data.Objects.DataClasses;
-using SoldeVex.Global.Utility.Security;
 
 namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
 {

@@ -7,8 +7,6 @@ using System.Data;
 
 using System.Data.OleDb;
 using System.Data.Common;
-using System.Data.Objects;
-using System.Data.Metadata;
 using System.Data.SqlClient;
 using System.Data.Odbc;
 
@@ -17,11 +15,7 @@ using SoldeVex.ZentaRa.Product.Core.DataComponent;
 using SoldeVex.ZentaRa.Product.HR.WebComponent.Util;
 using SoldeVex.ZentaRa.Product.Core.DataContract;
 using SoldeVex.ZentaRa.Product.HR.Administration.Interfaces;
-using SoldeVex.ZentaRa.Product.Core.Utility;
-using SoldeVex.ZentaRa.Product.HR.WebComponent.Model;
 using System.Dynamic;
-using SoldeVex.Core.Utility.Logging;
-using SoldeVex.Core.Utility.Constant;
 using SoldeVex.Core.Utility.Interfaces;
 
 #endregion

@@ -9,7 +9,7 @@ using SoldeVex.ZentaRa.Product.HR.WebComponent.Util;
 
 namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
 {
-    public class UserAdministration : Base, IUserAdministration
+    public partial class UserAdministration : Base, IUserAdministration
     {
         public SolreraResult GetEmployeeNoUser(string landscape)
         {

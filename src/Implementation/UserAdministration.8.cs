@@ -1,14 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Data.Objects;
-using System.Data.Entity;
 
 using SoldeVex.ZentaRa.Product.Core.BusinessComponent;
 using SoldeVex.ZentaRa.Product.Core.DataComponent;
 using SoldeVex.ZentaRa.Product.HR.Administration.Entities;
-using SoldeVex.ZentaRa.Product.Core.DataComponent.Extended;
-using SoldeVex.ZentaRa.Product.HR.Administration.Entities.DataContractEntities;
 using SoldeVex.ZentaRa.Product.HR.Administration.Interfaces;
 using SoldeVex.Core.Utility.Interfaces;
 using SoldeVex.Core.Utility.Implementations;

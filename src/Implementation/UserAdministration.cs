@@ -6,12 +6,11 @@ using System.Reflection;
 using SoldeVex.ZentaRa.Product.Core.BusinessComponent;
 using SoldeVex.ZentaRa.Product.Core.DataComponent;
 using SoldeVex.ZentaRa.Product.HR.Administration.Entities;
-using SoldeVex.ZentaRa.Product.HR.Administration.Implementation.Config;
 using SoldeVex.ZentaRa.Product.HR.Administration.Interfaces;
 
 namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
 {
-    public class UserAdministration : Base, IUserAdministration
+    public partial class UserAdministration : Base, IUserAdministration
     {
         private UserAdministrationConfig config;
 

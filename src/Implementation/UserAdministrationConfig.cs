@@ -4,7 +4,6 @@ using SoldeVex.ZentaRa.Product.Core.DataContract;
 using SoldeVex.ZentaRa.Product.Core.DataComponent;
 using System.Collections.Generic;
 using System.Linq;
-using System.Data.Objects.SqlClient;
 
 namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
 {
