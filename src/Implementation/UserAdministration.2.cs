@@ -205,11 +205,12 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
                                 }
                             }
 
-                            // ent.password now holds the encrypted value, so the stored password
-                            // changes only when a new one was given.
+                            // ent.password now holds the encrypted value, so the stored password and
+                            // its expiry change only when a new one was given.
                             if (!string.IsNullOrEmpty(ent.password))
                             {
                                 y.password = ent.password;
+                                y.endda_password = ent.endda_password;
                             }
 
 
@@ -292,6 +293,7 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
                         if (!string.IsNullOrEmpty(ent.password))
                         {
                             z.password = ent.password;
+                            z.endda_password = ent.endda_password;
                         }
 
                         z.valid_from = ent.valid_from;

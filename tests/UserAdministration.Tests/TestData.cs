@@ -69,6 +69,17 @@ namespace UserAdministration.Tests
             return result;
         }
 
+        /// <summary>
+        /// An employee of the host's master data, valid from 2020 through endDate.
+        /// </summary>
+        public static void AddEmployee(string empId, string fullName, string status, string endDate = "99991231")
+        {
+            ZentaRaEntities db = new ZentaRaEntities();
+            db.hr_md_emp_md0001.Add(new hr_md_emp_md0001 { landscape = Landscape, emp_id = empId, full_name = fullName, birth_date = "19900512", start_date = "20200101", end_date = endDate });
+            db.hr_md_emp_md0002.Add(new hr_md_emp_md0002 { landscape = Landscape, emp_id = empId, employee_status = status, start_date = "20200101", end_date = endDate });
+            db.SaveChanges();
+        }
+
         public static List<base_sys_user> Rows(string userid)
         {
             return new ZentaRaEntities().base_sys_user.Where(a => a.user_id == userid).OrderBy(a => a.approval).ToList();
