@@ -16,16 +16,8 @@ namespace UserAdministration.Tests
     /// <summary>
     /// One test for each job the library offers, through the real classes on a new database.
     /// </summary>
-    public class JobTests
+    public class JobTests : DatabaseTest
     {
-        private string encNewPassword;
-        private SolreraResultBisnisModel result = new SolreraResultBisnisModel();
-
-        public JobTests()
-        {
-            NewDatabase();
-        }
-
         [Fact]
         public void Create_as_super_admin_writes_a_live_user_that_GetUsers_and_getRoles_find()
         {
@@ -110,7 +102,7 @@ namespace UserAdministration.Tests
         [Fact]
         public void Update_as_super_admin_edits_in_place_and_stores_the_new_password_with_its_expiry()
         {
-            CreateAsSuperAdmin(User("jdoe", "John"));
+            CreateAsSuperAdmin(User("jdoe", "John", ""));
 
             new Admin().Update(Landscape, "super", true, false, false, "jdoe", User("jdoe", "Johnny", "newpass99"), NoRoles, NoRoles, ref encNewPassword, "false", ref result);
 

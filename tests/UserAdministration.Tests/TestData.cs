@@ -13,6 +13,20 @@ using Xunit;
 
 namespace UserAdministration.Tests
 {
+    /// <summary>
+    /// Each test starts on a new database, with the out values the library hands back.
+    /// </summary>
+    public abstract class DatabaseTest
+    {
+        protected string encNewPassword;
+        protected SolreraResultBisnisModel result = new SolreraResultBisnisModel();
+
+        protected DatabaseTest()
+        {
+            TestData.NewDatabase();
+        }
+    }
+
     internal static class TestData
     {
         public const string Landscape = "100";
