@@ -68,34 +68,43 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
                 return false;
             } else
             {
-                int validFrom = 0;
-                if (valid_from.Contains("/"))
+                // A date that is neither dd/MM/yyyy nor a yyyyMMdd number is refused here.
+                try
                 {
-                    validFrom = DateUtil.DateTimeToSAPDate(DateUtil.StringDateToDateTime("/", DateFormat.DD_MM_YYYY, valid_from));
-                }
-                else
-                {
-                    validFrom = Convert.ToInt32(valid_from);
+                    int validFrom = 0;
+                    if (valid_from.Contains("/"))
+                    {
+                        validFrom = DateUtil.DateTimeToSAPDate(DateUtil.StringDateToDateTime("/", DateFormat.DD_MM_YYYY, valid_from));
+                    }
+                    else
+                    {
+                        validFrom = Convert.ToInt32(valid_from);
+
+                    }
+
+                    int validThrough = 0;
+                    if (valid_through.Contains("/"))
+                    {
+                        validThrough = DateUtil.DateTimeToSAPDate(DateUtil.StringDateToDateTime("/", DateFormat.DD_MM_YYYY, valid_through));
+                    }
+                    else
+                    {
+                        validThrough = Convert.ToInt32(valid_through);
+
+                    }
+
+                    if (validFrom > validThrough)
+                    {
+                        message = "Error Date , Valid From can't more than Valid Through ";
+                        return false;
+                    }
 
                 }
-
-                int validThrough = 0;
-                if (valid_through.Contains("/"))
+                catch (FormatException)
                 {
-                    validThrough = DateUtil.DateTimeToSAPDate(DateUtil.StringDateToDateTime("/", DateFormat.DD_MM_YYYY, valid_through));
-                }
-                else
-                {
-                    validThrough = Convert.ToInt32(valid_through);
-
-                }
-
-                if (validFrom > validThrough)
-                {
-                    message = "Error Date , Valid From can't more than Valid Through ";
+                    message = "Invalid Date Format";
                     return false;
                 }
-
             }
 
             return true;

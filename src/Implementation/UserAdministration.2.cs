@@ -29,8 +29,8 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
                 role_active = t.role_active,
                 role_id = t.role_id,
                 role_name = "",
-                role_valid_from = DateUtil.SAPDateToDateTime(Convert.ToInt32(t.role_valid_from)).ToString("dd/MM/yyyy"),
-                role_valid_to = DateUtil.SAPDateToDateTime(Convert.ToInt32(t.role_valid_to)).ToString("dd/MM/yyyy"),
+                role_valid_from = DateUtil.SAPDateToDateTime(Convert.ToInt32(t.role_valid_from)).ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture),
+                role_valid_to = DateUtil.SAPDateToDateTime(Convert.ToInt32(t.role_valid_to)).ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture),
                 createby = t.created_by,
                 is_deleted = t.is_deleted
 
@@ -42,18 +42,19 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
         {
             if (ent == null)
             {
+                if (result == null) result = new SolreraResultBisnisModel();
                 result.Result = ResultType.Failed;
                 result.Message = "base_sys_user entity is null"; result.CallBackResult.Add(result.Message); return;
             }
 
-            // Plus signs are removed from the ID and name fields. Any of these fields being null
-            // throws here, before the try block.
+            // Plus signs are removed from the ID and name fields. A null user ID throws here,
+            // before the try block; a null name field stays null.
             ent.user_id = ent.user_id.Replace("+", "");
 
-            ent.first_name = ent.first_name.Replace("+", "");
-            ent.middle_name = ent.middle_name.Replace("+", "");
-            ent.last_name = ent.last_name.Replace("+", "");
-            ent.format_name = ent.format_name.Replace("+", "");
+            ent.first_name = ent.first_name?.Replace("+", "");
+            ent.middle_name = ent.middle_name?.Replace("+", "");
+            ent.last_name = ent.last_name?.Replace("+", "");
+            ent.format_name = ent.format_name?.Replace("+", "");
 
             //menampung tanggal yg akan di pakai
             string valid_from = string.Empty;
@@ -246,7 +247,7 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
                             ent.approval = "0";
                         }
 
-                        ent.approval = ent.approval;
+                        z.approval = ent.approval;
 
                         z.title = ent.title;
                         z.first_name = ent.first_name;
@@ -449,16 +450,17 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
         {
             if (ent == null)
             {
+                if (result == null) result = new SolreraResultBisnisModel();
                 result.Result = ResultType.Failed;
                 result.Message = "base_sys_user entity is null"; result.CallBackResult.Add(result.Message); return;
             }
 
             ent.user_id = ent.user_id.Replace("+","");
 
-            ent.first_name = ent.first_name.Replace("+", "");
-            ent.middle_name = ent.middle_name.Replace("+", "");
-            ent.last_name = ent.last_name.Replace("+", "");
-            ent.format_name = ent.format_name.Replace("+", "");
+            ent.first_name = ent.first_name?.Replace("+", "");
+            ent.middle_name = ent.middle_name?.Replace("+", "");
+            ent.last_name = ent.last_name?.Replace("+", "");
+            ent.format_name = ent.format_name?.Replace("+", "");
 
             //menampung tanggal yg akan di pakai
             string valid_from = string.Empty;
@@ -513,12 +515,8 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
                     ISecurity _sec = new SecurityImplementation();
                     string strNewPassword = _pwd;
                     var strPassword = _sec.EncryptPassword(strNewPassword);
-                    // Only super admin and Admin1 callers have the encrypted value written to the
-                    // entity. For other callers ent.password is left as it was passed in.
-                    if (isSuperAdmin || isAdmin1)
-                    {
-                        ent.password = strPassword;
-                    }
+                    // Only the encrypted value is stored, whoever creates the user.
+                    ent.password = strPassword;
 
                     ent.endda_password = 99991231;
                     if (!string.IsNullOrEmpty(config.BASE_PWD_EXPIRED_DAY.param_value))

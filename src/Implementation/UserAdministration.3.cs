@@ -33,8 +33,7 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
             UpdatedTime = string.IsNullOrEmpty(UpdatedTime) ? DateUtil.DatetimeToDateStrDB14(DateTime.Now) : UpdatedTime;
             if (ent == null)
             {
-                // This runs before result is null-checked, so a null result makes this branch
-                // throw instead of reporting the error.
+                if (result == null) result = new SolreraResultBisnisModel();
                 result.Result = ResultType.Failed;
                 result.Message = "base_sys_user entity is null";
                 result.CallBackResult.Add(result.Message);

@@ -51,10 +51,8 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
 				{
 					Db.base_sys_user.DeleteObject(item); isval = true;
 				}
-				// Unlike the deletion query, this one does not filter on landscape, so unapproved
-				// rows of this user in every landscape are replaced and given the passed
-				// landscape.
-				var list = Db.base_sys_user.Where(a => a.user_id == userid && a.approval == "0" && (a.is_deleted != "1" || a.is_deleted == null));
+				// Like the deletion query, this one keeps to the passed landscape.
+				var list = Db.base_sys_user.Where(a => a.landscape == landscape && a.user_id == userid && a.approval == "0" && (a.is_deleted != "1" || a.is_deleted == null));
 				var count = list.Count();
 				foreach (var d in list)
 				{

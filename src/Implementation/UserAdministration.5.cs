@@ -48,7 +48,7 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
 
                 // Pending deletions (is_deleted "1") are dropped outright; for an approver,
                 // approving a removal means the row simply disappears.
-                IQueryable<base_sys_user_role> d = _db.base_sys_user_role.Where(a => a.user_id == userid && a.is_deleted == "1");
+                IQueryable<base_sys_user_role> d = _db.base_sys_user_role.Where(a => a.landscape == landscape && a.user_id == userid && a.is_deleted == "1");
 
                 foreach (base_sys_user_role item in d)
                 {
@@ -58,7 +58,7 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
 
                 // Pending rows that are not deletions are the ones to promote. A null is_deleted
                 // counts as not deleted, which is why it is tested explicitly beside != "1".
-                IQueryable<base_sys_user_role> dd2 = _db.base_sys_user_role.Where(a => a.user_id == userid && a.approval == "1" && (a.is_deleted != "1" || a.is_deleted == null));
+                IQueryable<base_sys_user_role> dd2 = _db.base_sys_user_role.Where(a => a.landscape == landscape && a.user_id == userid && a.approval == "1" && (a.is_deleted != "1" || a.is_deleted == null));
 
                 int num = (from c in dd2 select c).Count();
 
@@ -66,7 +66,7 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
                 {
                     // Any approved row with the same role is superseded by the pending one, so it
                     // is removed first; otherwise both approval "0" rows would exist for one role.
-                    base_sys_user_role oldItem = _db.base_sys_user_role.FirstOrDefault(a => a.user_id == userid && a.approval == "0" && a.role_id == itemNew.role_id);
+                    base_sys_user_role oldItem = _db.base_sys_user_role.FirstOrDefault(a => a.landscape == landscape && a.user_id == userid && a.approval == "0" && a.role_id == itemNew.role_id);
 
                     if (oldItem != null)
                     {
@@ -103,7 +103,7 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
             // list handling in the else branch below.
             if (isAdmin2)
             {
-                IQueryable<base_sys_user_role> d = _db.base_sys_user_role.Where(a => a.user_id == userid && a.is_deleted == "1");
+                IQueryable<base_sys_user_role> d = _db.base_sys_user_role.Where(a => a.landscape == landscape && a.user_id == userid && a.is_deleted == "1");
 
                 foreach (base_sys_user_role item in d)
                 {
@@ -111,13 +111,13 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
                     _db.base_sys_user_role.DeleteObject(item2);
                 }
 
-                IQueryable<base_sys_user_role> dd = _db.base_sys_user_role.Where(a => a.user_id == userid && a.approval == "1" && (a.is_deleted != "1" || a.is_deleted == null));
+                IQueryable<base_sys_user_role> dd = _db.base_sys_user_role.Where(a => a.landscape == landscape && a.user_id == userid && a.approval == "1" && (a.is_deleted != "1" || a.is_deleted == null));
 
                 int num = (from c in dd select c).Count();
 
                 foreach (base_sys_user_role itemNew in dd)
                 {
-                    base_sys_user_role oldItem = _db.base_sys_user_role.FirstOrDefault(a => a.user_id == userid && a.approval == "0" && a.role_id == itemNew.role_id);
+                    base_sys_user_role oldItem = _db.base_sys_user_role.FirstOrDefault(a => a.landscape == landscape && a.user_id == userid && a.approval == "0" && a.role_id == itemNew.role_id);
 
                     if (oldItem != null)
                     {
@@ -159,11 +159,11 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
                     string originalRoleID = keyarr[0];
                     string originalApproval = keyarr[1];
 
-                    var query = _db.base_sys_user_role.Where(t => t.user_id == userid && t.role_id == originalRoleID && t.approval == originalApproval);
+                    var query = _db.base_sys_user_role.Where(t => t.landscape == landscape && t.user_id == userid && t.role_id == originalRoleID && t.approval == originalApproval);
 
                     base_sys_user_role role = new base_sys_user_role();
                     // When no row matches, role stays a fresh empty entity and its role_id is
-                    // null, which the superadmin check below uses to skip the delete.
+                    // null, which the checks below use to skip the delete.
                     if (query.Count() > 0) role = query.First();
 
                     if (isSuperAdmin)
@@ -174,7 +174,7 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
                     // An Admin1 removal is not applied; the row is replaced by a pending copy
                     // marked is_deleted "1", which the approval pass later turns into a real
                     // delete.
-                    if (isAdmin1)
+                    if (isAdmin1 && !String.IsNullOrEmpty(role.role_id))
                     {
                         base_sys_user_role newRole = role.Clone<base_sys_user_role>();
 
@@ -205,7 +205,7 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
                     string originalRoleID = keyarr[0];
                     string originalApproval = keyarr[1];
 
-                    var query = _db.base_sys_user_role.Where(a => a.user_id == userid && a.role_id == originalRoleID && a.approval == originalApproval);
+                    var query = _db.base_sys_user_role.Where(a => a.landscape == landscape && a.user_id == userid && a.role_id == originalRoleID && a.approval == originalApproval);
 
                     if (query.Count() > 0)
                     {
@@ -235,8 +235,8 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
                         {
                             // The approved row is kept and a pending copy with the edits is added
                             // beside it; the approval pass later replaces the approved row with
-                            // that copy.
-                            role.approval = "0";
+                            // that copy. A pending row is replaced by the new copy.
+                            if (role.approval == "1") _db.base_sys_user_role.DeleteObject(role);
 
                             newRole.user_id = userid;
                             newRole.landscape = landscape;

@@ -94,17 +94,16 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
                 // Stored dates are read as DDS with no separator and returned as dd/MM/yyyy text,
                 // so the entity leaves here in display form; writing it back without reconverting
                 // would store the slashed form.
-                usr.valid_from = DateUtil.StringDateToDateTime("", DateFormat.DDS, start).ToString("dd/MM/yyyy");
+                usr.valid_from = DateUtil.StringDateToDateTime("", DateFormat.DDS, start).ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
                 string end = usr.valid_through;
-                usr.valid_through = DateUtil.StringDateToDateTime("", DateFormat.DDS, end).ToString("dd/MM/yyyy");
+                usr.valid_through = DateUtil.StringDateToDateTime("", DateFormat.DDS, end).ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
 
-                // Every '+' is stripped from the id and name fields. A null name column would
-                // throw here and report Error even though the row was found.
+                // Every '+' is stripped from the id and name fields; a null name column stays null.
                 usr.user_id = usr.user_id.Replace("+", "");
-                usr.first_name = usr.first_name.Replace("+", "");
-                usr.middle_name = usr.middle_name.Replace("+", "");
-                usr.last_name = usr.last_name.Replace("+", "");
-                usr.format_name = usr.format_name.Replace("+", "");
+                usr.first_name = usr.first_name?.Replace("+", "");
+                usr.middle_name = usr.middle_name?.Replace("+", "");
+                usr.last_name = usr.last_name?.Replace("+", "");
+                usr.format_name = usr.format_name?.Replace("+", "");
 
                 result.Result = ResultType.OK;
                 result.Message = "OK";

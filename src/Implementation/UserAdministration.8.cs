@@ -23,7 +23,7 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
             ISecurity secPass = new SecurityImplementation();
             SolreraResultBisnisModel result = new SolreraResultBisnisModel();
             string _today = Converter.DatetimeToDateStrDB8(DateTime.Today);
-            string now = Converter.DatetimeToDateStrDB14(DateTime.Today);
+            string now = Converter.DatetimeToDateStrDB14(DateTime.Now);
             string pass = "";
             try
             {

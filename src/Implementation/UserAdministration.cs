@@ -76,8 +76,9 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
 
             if (string.IsNullOrEmpty(ArraycolumDisplayChanges))
             {
-                // With no column list supplied, every listed user field is compared.
-                ArraycolumDisplayChanges = "landscape,user_id,approval,emp_id,ldap_id,status,locked,title,first_name,middle_name,last_name,format_name,position,organization,language,phone_country,phone_region,phone_num,phone_ext,hp_country,hp_num,fax_country,fax_region,fax_num,fax_ext,email,def_com,user_type,password,endda_password,valid_from,valid_through,logon_lang,decimal,date_format,timezone,created_by,created_date,user_change,last_change,first_logon,last_logon,numlogon,numerrlogon,numerrlogon_locked";
+                // With no column list supplied, every listed user field is compared; the stored
+                // password is not listed, so it is never shown to an approver.
+                ArraycolumDisplayChanges = "landscape,user_id,approval,emp_id,ldap_id,status,locked,title,first_name,middle_name,last_name,format_name,position,organization,language,phone_country,phone_region,phone_num,phone_ext,hp_country,hp_num,fax_country,fax_region,fax_num,fax_ext,email,def_com,user_type,endda_password,valid_from,valid_through,logon_lang,decimal,date_format,timezone,created_by,created_date,user_change,last_change,first_logon,last_logon,numlogon,numerrlogon,numerrlogon_locked";
             }
 
             List<V_UserApprovalDataChanges> listValFrom = new List<V_UserApprovalDataChanges>();

@@ -65,6 +65,7 @@ namespace UserAdministration.Tests
             Assert.Equal("John", name.valueFrom);
             Assert.Equal("Johnny", name.valueTo);
             Assert.Equal("0", changes.Single(a => a.field_name == "approval").valueFrom);
+            Assert.DoesNotContain(changes, a => a.field_name == "password");
         }
 
         [Fact]

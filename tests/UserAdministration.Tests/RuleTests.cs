@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using SoldeVex.Core.Utility.Implementations;
 using SoldeVex.ZentaRa.Product.Core.BusinessComponent;
 using SoldeVex.ZentaRa.Product.Core.DataComponent;
 using SoldeVex.ZentaRa.Product.Core.DataContract;
@@ -47,6 +48,15 @@ namespace UserAdministration.Tests
         }
 
         [Fact]
+        public void Create_stores_the_password_encrypted_for_an_Admin2_too()
+        {
+            new Admin().Create(Landscape, "checker", false, false, true, null, User("jdoe", "John"), NoRoles, NoRoles, ref result);
+
+            Assert.Equal(ResultType.Success, result.Result);
+            Assert.Equal(new SecurityImplementation().EncryptPassword("secret123"), Assert.Single(Rows("jdoe")).password);
+        }
+
+        [Fact]
         public void Update_refuses_a_broken_password_and_changes_nothing()
         {
             CreateAsSuperAdmin(User("jdoe", "John"));
@@ -75,6 +85,22 @@ namespace UserAdministration.Tests
             }
             Assert.Equal(ResultType.Failed, result.Result);
             Assert.Empty(new ZentaRaEntities().base_sys_user);
+        }
+
+        [Fact]
+        public void A_user_without_a_middle_name_is_created_loaded_and_updated()
+        {
+            base_sys_user user = User("jdoe", "John");
+            user.middle_name = null;
+            Assert.Equal(ResultType.Success, CreateAsSuperAdmin(user).Result);
+
+            base_sys_user loaded = new Admin().GetUser("jdoe", "0", ref result);
+            Assert.Equal((ResultType.OK, null, "01/01/2026"), (result.Result, loaded.middle_name, loaded.valid_from));
+
+            loaded.password = "";
+            loaded.valid_from = "20260101";
+            new Admin().Update(Landscape, "super", true, false, false, "jdoe", loaded, NoRoles, NoRoles, ref encNewPassword, "false", ref result);
+            Assert.Equal(ResultType.Success, result.Result);
         }
 
         // ---- Maker-checker: Admin1 makes a change pending, Admin2 approves or rejects it
@@ -191,6 +217,36 @@ namespace UserAdministration.Tests
                 RoleRows("jdoe").Select(a => (a.role_id, a.approval, a.is_deleted, a.role_valid_from)));
         }
 
+        [Fact]
+        public void Update_as_Admin1_replaces_a_pending_role_and_skips_a_role_that_is_gone()
+        {
+            CreateAsSuperAdmin(User("jdoe", "John"), "R1");
+            new Admin().Update(Landscape, "maker", false, true, false, "jdoe", User("jdoe", "John", ""), NoRoles, new List<V_UserRoles> { KeptRole("R1", new DateTime(2026, 2, 1)) }, ref encNewPassword, "false", ref result);
+            V_UserRoles pending = KeptRole("R1", new DateTime(2026, 3, 1));
+            pending.UniQKey = "R1#1";
+
+            new Admin().Update(Landscape, "maker", false, true, false, "jdoe", User("jdoe", "John", ""), new List<V_UserRoles> { DeletedRole("R9") }, new List<V_UserRoles> { pending }, ref encNewPassword, "false", ref result);
+
+            Assert.Equal(ResultType.Success, result.Result);
+            Assert.Equal(new[] { ("R1", "0", "20260101"), ("R1", "1", "20260301") }, RoleRows("jdoe").Select(a => (a.role_id, a.approval, a.role_valid_from)));
+        }
+
+        [Fact]
+        public void Changes_in_one_landscape_leave_the_rows_of_another_alone()
+        {
+            CreateAsSuperAdmin(User("jdoe", "John"), "R1");
+            V_UserRoles pendingRole = NewRole("R2");
+            pendingRole.approval = "1";
+            new Admin().Create("200", "super", true, false, false, null, User("jdoe", "Jo"), NoRoles, new List<V_UserRoles> { pendingRole }, ref result);
+
+            new Admin().Update(Landscape, "super", true, false, false, "jdoe", User("jdoe", "John", ""), NoRoles, NoRoles, ref encNewPassword, "false", ref result);
+            Assert.Equal(new[] { (Landscape, "John"), ("200", "Jo") }, Rows("jdoe").Select(a => (a.landscape, a.first_name)).OrderBy(a => a));
+            Assert.Equal(("200", "1"), (RoleRows("jdoe")[1].landscape, RoleRows("jdoe")[1].approval));
+
+            new Admin().Update(Landscape, "checker", false, false, true, "jdoe", User("jdoe", "John", ""), NoRoles, NoRoles, ref encNewPassword, "false", ref result);
+            Assert.Equal(("200", "1"), (RoleRows("jdoe")[1].landscape, RoleRows("jdoe")[1].approval));
+        }
+
         // ---- The form and its checks
 
         [Fact]
@@ -218,6 +274,8 @@ namespace UserAdministration.Tests
         [InlineData("EDIT", "jdoe", "", "", "John", "01/01/2026", "", "Enter Logon Valid Through")]
         [InlineData("EDIT", "jdoe", "", "", "John", "02/01/2026", "20260101", "Error Date , Valid From can't more than Valid Through ")]
         [InlineData("EDIT", "jdoe", "", "", "John", "20260102", "01/01/2026", "Error Date , Valid From can't more than Valid Through ")]
+        [InlineData("EDIT", "jdoe", "", "", "John", "01.01.2026", "20261231", "Invalid Date Format")]
+        [InlineData("EDIT", "jdoe", "", "", "John", "01/01/2026", "31/12/20x6", "Invalid Date Format")]
         public void ValidateFieldUserMandatory_names_the_first_field_that_is_wrong(string flagCommand, string userid, string password, string retype, string firstName, string validFrom, string validThrough, string expected)
         {
             string message = null;
