@@ -24,11 +24,9 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
         /// </summary>
         private void SetRoles(string flag, string landscape, ZentaRaEntities _db, bool isSuperAdmin, bool isAdmin1, bool isAdmin2, string userLogin, string userid, List<V_UserRoles> RolesDeleted, List<V_UserRoles> RolesNonDeleted)
         {
-            string change_dt;
-            change_dt = String.Empty;
-            // change_dt is always empty here, so every row touched in this call gets the same
+            // Every row touched in this call gets the same
             // current time stamp in the DB14 string form.
-            change_dt = String.IsNullOrEmpty(change_dt) ? DateUtil.DatetimeToDateStrDB14(DateTime.Now) : change_dt;
+            string change_dt = DateUtil.DatetimeToDateStrDB14(DateTime.Now);
 
             if (isSuperAdmin)
             {
@@ -41,8 +39,7 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
 
                     foreach (base_sys_user_role item in dd)
                     {
-                        base_sys_user_role item2 = item;
-                        Db.base_sys_user_role.DeleteObject(item2);
+                        Db.base_sys_user_role.DeleteObject(item);
                     }
                 }
 
@@ -52,15 +49,12 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
 
                 foreach (base_sys_user_role item in d)
                 {
-                    base_sys_user_role item2 = item;
-                    _db.base_sys_user_role.DeleteObject(item2);
+                    _db.base_sys_user_role.DeleteObject(item);
                 }
 
                 // Pending rows that are not deletions are the ones to promote. A null is_deleted
                 // counts as not deleted, which is why it is tested explicitly beside != "1".
                 IQueryable<base_sys_user_role> dd2 = _db.base_sys_user_role.Where(a => a.landscape == landscape && a.user_id == userid && a.approval == "1" && (a.is_deleted != "1" || a.is_deleted == null));
-
-                int num = (from c in dd2 select c).Count();
 
                 foreach (base_sys_user_role itemNew in dd2)
                 {
@@ -73,12 +67,10 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
                         Db.DeleteObject(oldItem);
                     }
 
-                    base_sys_user_role oldItem2 = itemNew;
-
                     // The key includes approval, so the pending row cannot be edited into an
                     // approved one in place; it is cloned, the clone is detached from its
                     // relations, and the original is deleted.
-                    base_sys_user_role itemNew2 = oldItem2.Clone<base_sys_user_role>();
+                    base_sys_user_role itemNew2 = itemNew.Clone<base_sys_user_role>();
 
                     itemNew2.ClearEntityReference();
 
@@ -92,7 +84,7 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
                     itemNew2.change_by = userLogin;
                     itemNew2.change_dt = change_dt;
 
-                    _db.base_sys_user_role.DeleteObject(oldItem2);
+                    _db.base_sys_user_role.DeleteObject(itemNew);
                     _db.base_sys_user_role.AddObject(itemNew2);
                 }
 
@@ -107,13 +99,10 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
 
                 foreach (base_sys_user_role item in d)
                 {
-                    base_sys_user_role item2 = item;
-                    _db.base_sys_user_role.DeleteObject(item2);
+                    _db.base_sys_user_role.DeleteObject(item);
                 }
 
                 IQueryable<base_sys_user_role> dd = _db.base_sys_user_role.Where(a => a.landscape == landscape && a.user_id == userid && a.approval == "1" && (a.is_deleted != "1" || a.is_deleted == null));
-
-                int num = (from c in dd select c).Count();
 
                 foreach (base_sys_user_role itemNew in dd)
                 {
@@ -124,9 +113,7 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
                         Db.DeleteObject(oldItem);
                     }
 
-                    base_sys_user_role oldItem2 = itemNew;
-
-                    base_sys_user_role itemNew2 = oldItem2.Clone<base_sys_user_role>();
+                    base_sys_user_role itemNew2 = itemNew.Clone<base_sys_user_role>();
 
                     itemNew2.ClearEntityReference();
 
@@ -140,7 +127,7 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
                     itemNew2.change_by = userLogin;
                     itemNew2.change_dt = change_dt;
 
-                    _db.base_sys_user_role.DeleteObject(oldItem2);
+                    _db.base_sys_user_role.DeleteObject(itemNew);
                     _db.base_sys_user_role.AddObject(itemNew2);
                 }
             }
@@ -150,11 +137,10 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
                 // approval pass and an Admin1 reaches it directly.
                 foreach (var item in RolesDeleted)
                 {
-                    V_UserRoles _item = item;
                     // UniQKey holds the row's original role_id and approval separated by "#", for
                     // example "R01#0" gives role R01 and approval "0". The key must have both
                     // parts, or keyarr[1] throws.
-                    string[] keyarr = _item.UniQKey.Split(new string[] { "#" }, StringSplitOptions.RemoveEmptyEntries);
+                    string[] keyarr = item.UniQKey.Split(new string[] { "#" }, StringSplitOptions.RemoveEmptyEntries);
 
                     string originalRoleID = keyarr[0];
                     string originalApproval = keyarr[1];
@@ -197,9 +183,8 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
                 // others are looked up by their original key, because role_id or approval may have
                 // been edited on screen.
                 IEnumerable<V_UserRoles> rolesExisted = RolesNonDeleted.Where(t2 => t2.flag != "NEW");
-                foreach (var item in rolesExisted)
+                foreach (var roleItem in rolesExisted)
                 {
-                    V_UserRoles roleItem = item;
                     string[] keyarr = roleItem.UniQKey.Split(new string[] { "#" }, StringSplitOptions.RemoveEmptyEntries);
 
                     string originalRoleID = keyarr[0];
@@ -255,9 +240,8 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
                 }
 
                 IEnumerable<V_UserRoles> rolesNew = RolesNonDeleted.Where(t2 => t2.flag == "NEW");
-                foreach (var item in rolesNew)
+                foreach (var roleItem in rolesNew)
                 {
-                    V_UserRoles roleItem = item;
                     // A superadmin insert keeps the approval value supplied with the item, while
                     // an Admin1 insert is always pending ("1").
                     if (isSuperAdmin)
