@@ -57,14 +57,9 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
             ent.format_name = ent.format_name?.Replace("+", "");
 
             //menampung tanggal yg akan di pakai
-            string valid_from = string.Empty;
-            // valid_from always starts empty, so it always ends up as today's date.
-            valid_from = (string.IsNullOrEmpty(valid_from)) ? DateUtil.DatetimeToDateStrDB8(DateTime.Today) : valid_from;
-
-            string tgl_aktif = string.Empty;
             // One timestamp is taken so the created and changed fields written in this call share
             // the same value.
-            tgl_aktif = (string.IsNullOrEmpty(tgl_aktif)) ? DateUtil.DatetimeToDateStrDB14(DateTime.Now) : tgl_aktif;
+            string tgl_aktif = DateUtil.DatetimeToDateStrDB14(DateTime.Now);
             // end of proses
 
             // untuk pesan pengembalian
@@ -463,11 +458,7 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
             ent.format_name = ent.format_name?.Replace("+", "");
 
             //menampung tanggal yg akan di pakai
-            string valid_from = string.Empty;
-            valid_from = (string.IsNullOrEmpty(valid_from)) ? DateUtil.DatetimeToDateStrDB8(DateTime.Today) : valid_from;
-
-            string tgl_aktif = string.Empty;
-            tgl_aktif = (string.IsNullOrEmpty(tgl_aktif)) ? DateUtil.DatetimeToDateStrDB14(DateTime.Now) : tgl_aktif;
+            string tgl_aktif = DateUtil.DatetimeToDateStrDB14(DateTime.Now);
             // end of proses
 
             // untuk pesan pengembalian

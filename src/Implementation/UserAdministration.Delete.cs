@@ -25,12 +25,7 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
             , ref base_sys_user Copydeleted_user
             , ref SolreraResultBisnisModel result)
         {
-            string UpdatedDate = string.Empty;
-            // UpdatedDate and UpdatedTime start empty, so these assignments always take today's
-            // date and the current time.
-            UpdatedDate = string.IsNullOrEmpty(UpdatedDate) ? DateUtil.DatetimeToDateStrDB8(DateTime.Today) : UpdatedDate;
-            string UpdatedTime = string.Empty;
-            UpdatedTime = string.IsNullOrEmpty(UpdatedTime) ? DateUtil.DatetimeToDateStrDB14(DateTime.Now) : UpdatedTime;
+            string UpdatedTime = DateUtil.DatetimeToDateStrDB14(DateTime.Now);
             if (ent == null)
             {
                 if (result == null) result = new SolreraResultBisnisModel();
