@@ -113,8 +113,6 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
                             ent.landscape = landscape;
                             // This pending copy carries the new values until Admin2 accepts it.
                             ent.approval = "1";
-                            ent.status = ent.status;
-                            ent.locked = ent.locked;
 
                             if (!string.IsNullOrEmpty(ent.password))
                             {
@@ -125,8 +123,7 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
                                     return;
                                 }
                                 ISecurity _sec = new SecurityImplementation();
-                                string strNewPassword = _pwd;
-                                var strPassword = _sec.EncryptPassword(strNewPassword);
+                                var strPassword = _sec.EncryptPassword(_pwd);
                                 ent.password = strPassword;
                                 encNewPassword = strPassword;
                             }
@@ -159,7 +156,6 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
                             y.ldap_id = ent.ldap_id;
                             y.emp_id = ent.emp_id;
                             y.status = ent.status;
-                            y.status = ent.status;
                             y.locked = ent.locked;
 
                             y.title = ent.title;
@@ -188,8 +184,7 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
                                     return;
                                 }
                                 ISecurity _sec = new SecurityImplementation();
-                                string strNewPassword = _pwd;
-                                var strPassword = _sec.EncryptPassword(strNewPassword);
+                                var strPassword = _sec.EncryptPassword(_pwd);
                                 ent.password = strPassword;
                                 encNewPassword = strPassword;
 
@@ -273,8 +268,7 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
                             }
 
                             ISecurity _sec = new SecurityImplementation();
-                            string strNewPassword = _pwd;
-                            var strPassword = _sec.EncryptPassword(strNewPassword);
+                            var strPassword = _sec.EncryptPassword(_pwd);
                             ent.password = strPassword;
                             encNewPassword = strPassword;
 
@@ -504,8 +498,7 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
                         return;
                     }
                     ISecurity _sec = new SecurityImplementation();
-                    string strNewPassword = _pwd;
-                    var strPassword = _sec.EncryptPassword(strNewPassword);
+                    var strPassword = _sec.EncryptPassword(_pwd);
                     // Only the encrypted value is stored, whoever creates the user.
                     ent.password = strPassword;
 
