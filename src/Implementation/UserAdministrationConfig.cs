@@ -17,7 +17,7 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
         /// </summary>
         public UserAdministrationConfig()
         {
-            data = Db.base_param_application.Select(a => a).ToList();
+            data = Db.base_param_application.ToList();
         }
 
         /// <summary>
@@ -28,14 +28,10 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
         {
             get
             {
-                // This new instance is always replaced by the lookup result, so an absent
-                // parameter still yields null, not an empty object.
-                var result = new base_param_application();
                 // SingleOrDefault returns null when the parameter name is absent and throws when
                 // the name appears more than once, so callers must handle null and duplicates
                 // break every read.
-                result = data.SingleOrDefault(a => a.param_name == "BASE_PWD_MAX_LENGTH");
-                return result;
+                return data.SingleOrDefault(a => a.param_name == "BASE_PWD_MAX_LENGTH");
             }
         }
 
@@ -43,9 +39,7 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
         {
             get
             {
-                var result = new base_param_application();
-                result = data.SingleOrDefault(a => a.param_name == "BASE_PWD_MIN_LENGTH");
-                return result;
+                return data.SingleOrDefault(a => a.param_name == "BASE_PWD_MIN_LENGTH");
             }
         }
 
@@ -53,9 +47,7 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
         {
             get
             {
-                var result = new base_param_application();
-                result = data.SingleOrDefault(a => a.param_name == "BASE_PWD_REGEX");
-                return result;
+                return data.SingleOrDefault(a => a.param_name == "BASE_PWD_REGEX");
             }
         }
 
@@ -63,9 +55,7 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
         {
             get
             {
-                var result = new base_param_application();
-                result = data.SingleOrDefault(a => a.param_name == "BASE_PWD_EXPIRED_DAY");
-                return result;
+                return data.SingleOrDefault(a => a.param_name == "BASE_PWD_EXPIRED_DAY");
             }
         }
 
@@ -73,9 +63,7 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
         {
             get
             {
-                var result = new base_param_application();
-                result = data.SingleOrDefault(a => a.param_name == "BASE_PWD_HISTORY");
-                return result;
+                return data.SingleOrDefault(a => a.param_name == "BASE_PWD_HISTORY");
             }
         }
 
@@ -83,9 +71,7 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
         {
             get
             {
-                var result = new base_param_application();
-                result = data.SingleOrDefault(a => a.param_name == "BASE_PWD_LOCK_NUM");
-                return result;
+                return data.SingleOrDefault(a => a.param_name == "BASE_PWD_LOCK_NUM");
             }
         }
 
@@ -97,9 +83,7 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
         {
             get
             {
-                var result = new base_param_application();
-                result = data.SingleOrDefault(a => a.param_name == "BASE_USERID_MAX_LENGTH");
-                return result;
+                return data.SingleOrDefault(a => a.param_name == "BASE_USERID_MAX_LENGTH");
             }
         }
 
@@ -107,9 +91,7 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
         {
             get
             {
-                var result = new base_param_application();
-                result = data.SingleOrDefault(a => a.param_name == "BASE_USERID_MIN_LENGTH");
-                return result;
+                return data.SingleOrDefault(a => a.param_name == "BASE_USERID_MIN_LENGTH");
             }
         }
 
@@ -117,9 +99,7 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
         {
             get
             {
-                var result = new base_param_application();
-                result = data.SingleOrDefault(a => a.param_name == "BASE_USERID_REGEX");
-                return result;
+                return data.SingleOrDefault(a => a.param_name == "BASE_USERID_REGEX");
             }
         }
     }
