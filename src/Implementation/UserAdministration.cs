@@ -88,7 +88,7 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
             // several rows match, only the first is compared.
             List<base_sys_user> listNotApprove = Db.base_sys_user.Where(a => a.user_id == userid && (a.approval == "0" || string.IsNullOrEmpty(a.approval))).ToList();
             List<base_sys_user> listApprove = Db.base_sys_user.Where(a => a.user_id == userid && a.approval == "1").ToList();
-            PropertyInfo[] propertys = new PropertyInfo[0];
+            PropertyInfo[] properties = new PropertyInfo[0];
             // Empty entries from stray or trailing commas are dropped so they cannot match every
             // property name.
             string[] _fields = ArraycolumDisplayChanges.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
@@ -96,15 +96,13 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
             if (listNotApprove.Count() > 0 )
             {
                 base_sys_user item = listNotApprove.First();
-                propertys = item.GetType().GetProperties();
+                properties = item.GetType().GetProperties();
                 // Property names are matched by substring, not equality, so a listed field also
                 // selects every property whose name contains it (for example "numerrlogon" also
                 // picks "numerrlogon_locked"); a property matching several listed fields is
                 // yielded once per match, and the Distinct below collapses those repeats.
-                foreach (PropertyInfo pi in propertys.SelectMany(t => _fields, (t, f) => new { t, f }).Where(a => a.t.Name.Contains(a.f)).Select(a => a.t))
+                foreach (PropertyInfo prop in properties.SelectMany(t => _fields, (t, f) => new { t, f }).Where(a => a.t.Name.Contains(a.f)).Select(a => a.t))
                 {
-                    PropertyInfo prop = pi;
-
                     object propValue = prop.GetValue(item, null);
                     string strpropValue = string.Empty;
                     if (propValue != null)
@@ -121,17 +119,12 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
                 }
             }
 
-            // The property array is reset so the approved side never reuses the pending record's
-            // reflection result.
-            propertys = new PropertyInfo[0];
             if (listApprove.Count() > 0)
             {
                 base_sys_user item = listApprove.First();
-                propertys = item.GetType().GetProperties();
-                foreach (PropertyInfo pi in propertys.SelectMany(t => _fields, (t, f) => new { t, f }).Where(a => a.t.Name.Contains(a.f)).Select(a => a.t))
+                properties = item.GetType().GetProperties();
+                foreach (PropertyInfo prop in properties.SelectMany(t => _fields, (t, f) => new { t, f }).Where(a => a.t.Name.Contains(a.f)).Select(a => a.t))
                 {
-                    PropertyInfo prop = pi;
-
                     object propValue = prop.GetValue(item, null);
                     string strpropValue = string.Empty;
                     if (propValue != null)
