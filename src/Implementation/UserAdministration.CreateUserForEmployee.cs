@@ -19,7 +19,7 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
         {
             SolreraResult res = new SolreraResult();
             res.message = new MessageResult();
-            ZentaRaEntities mndbc = new ZentaRaEntities();
+            ZentaRaEntities solreraEntities = new ZentaRaEntities();
             ISecurity secPass = new SecurityImplementation();
             SolreraResultBisnisModel result = new SolreraResultBisnisModel();
             string _today = Converter.DatetimeToDateStrDB8(DateTime.Today);
@@ -34,14 +34,14 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
                         pass = Guid.NewGuid().ToString();
                         if (!item.isAutoPassword)
                         {
-                            hr_md_emp_md0001 preEmp = mndbc.hr_md_emp_md0001.Where(a => a.landscape == landscape && a.emp_id == item.emp_id && a.start_date.CompareTo(_today) <= 0 && a.end_date.CompareTo(_today) >= 0).FirstOrDefault();
+                            hr_md_emp_md0001 preEmp = solreraEntities.hr_md_emp_md0001.Where(a => a.landscape == landscape && a.emp_id == item.emp_id && a.start_date.CompareTo(_today) <= 0 && a.end_date.CompareTo(_today) >= 0).FirstOrDefault();
                             if (preEmp != null) pass = preEmp.birth_date.ToString();
                         }
                         item.user_password = pass;
                         pass = secPass.EncryptPassword(pass);
                         item.status = "Success";
                         item.message = "";
-                        hr_md_emp_md0001 Emp = mndbc.hr_md_emp_md0001.Where(a => a.landscape == landscape && a.emp_id == item.emp_id && a.start_date.CompareTo(_today) <= 0 && a.end_date.CompareTo(_today) >= 0).FirstOrDefault();
+                        hr_md_emp_md0001 Emp = solreraEntities.hr_md_emp_md0001.Where(a => a.landscape == landscape && a.emp_id == item.emp_id && a.start_date.CompareTo(_today) <= 0 && a.end_date.CompareTo(_today) >= 0).FirstOrDefault();
                         string fname = Emp.full_name.Split(' ')[0];
                         string lname = Emp.full_name.Split(' ')[Emp.full_name.Split(' ').Length - 1];
                         base_sys_user user = new base_sys_user
@@ -62,7 +62,7 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
                             last_change = now,
                             password = pass
                         };
-                        mndbc.AddTobase_sys_user(user);
+                        solreraEntities.AddTobase_sys_user(user);
                         string[] roles = item.user_roles.Split(',');
                         foreach (string role in roles)
                         {
@@ -82,7 +82,7 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
                             };
                             try
                             {
-                                mndbc.AddTobase_sys_user_role(usrRole);
+                                solreraEntities.AddTobase_sys_user_role(usrRole);
                             }
                             catch (Exception) 
                             {
@@ -102,7 +102,7 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
                 res.success = true;
                 res.message.type = "S";
                 res.data = preUsers;
-                mndbc.SaveChanges();
+                solreraEntities.SaveChanges();
             }
             catch (Exception e)
             {

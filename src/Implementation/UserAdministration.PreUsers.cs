@@ -9,7 +9,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
-using srvSso = SoldeVex.ZentaRa.Product.Core.BusinessComponent;
 namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
 {
     public partial class UserAdministration : Base, IUserAdministration
@@ -18,7 +17,7 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
   {
    SolreraResult result = new SolreraResult();
    result.message = new MessageResult();
-   ZentaRaEntities entity = new ZentaRaEntities();
+   ZentaRaEntities solreraEntities = new ZentaRaEntities();
 
    // Dates are stored as 8-character strings, so CompareTo orders them correctly only if both
    // sides share the same fixed-width year-month-day layout.
@@ -28,7 +27,7 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
    {
     // An employee counts only when today falls inside the record's validity range, with both start
     // and end dates inclusive.
-    var qry_emp = from a in entity.hr_md_emp_md0001
+    var qry_emp = from a in solreraEntities.hr_md_emp_md0001
          where a.landscape == landscape 
          && a.start_date.CompareTo(_today) <= 0
          && a.end_date.CompareTo(_today) >= 0
@@ -36,7 +35,7 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
   
     // The second record must also be valid today and carry employee_status "01"; the join keeps
     // only employees present in both queries.
-    var qry_emp2 = from a in entity.hr_md_emp_md0002
+    var qry_emp2 = from a in solreraEntities.hr_md_emp_md0002
         where a.landscape == landscape
          && a.start_date.CompareTo(_today) <= 0
          && a.end_date.CompareTo(_today) >= 0
@@ -66,7 +65,7 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
 
     //exclure karyawan yg sudah masuk di base_user
     var qry_user =
-     (from a in entity.base_sys_user
+     (from a in solreraEntities.base_sys_user
      where a.landscape == landscape
      select new preUser{
       // Only emp_id is used for matching; emp_name here holds the user_id.

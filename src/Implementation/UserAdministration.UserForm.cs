@@ -60,7 +60,6 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
             // callers that read only the message text.
             result.Message = user == null ? "0" : "1";
 
-            user = null;
 
             return statusUser;
         }
