@@ -17,7 +17,7 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
         {
         }
 
-        public bool ValidateFieldUserMandatory(string flagCommand, string userid , string password , string re_typepwd , string firtName , string valid_from , string valid_through , ref string message)
+        public bool ValidateFieldUserMandatory(string flagCommand, string userid , string password , string re_typepwd , string firstName , string valid_from , string valid_through , ref string message)
         {
             if (string.IsNullOrEmpty(userid))
             {
@@ -52,7 +52,7 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
                 }
             }
 
-            if (string.IsNullOrEmpty(firtName))
+            if (string.IsNullOrEmpty(firstName))
             {
                 message = "Enter First Name";
                 return false;

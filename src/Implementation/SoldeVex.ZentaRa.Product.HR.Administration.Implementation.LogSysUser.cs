@@ -53,22 +53,22 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
             }
         }
 
-        public void Create(string landscape, string __approval , string userid , string logtype, base_sys_user _rawHeader, ref SolreraResultBisnisModel result)
+        public void Create(string landscape, string _approval , string userid , string logtype, base_sys_user _rawHeader, ref SolreraResultBisnisModel result)
         {
             try
             {
                 try
                 {
-                    string aproval = "0";
-                    if (__approval == "true")
+                    string approval = "0";
+                    if (_approval == "true")
                     {
                         
-                        aproval = "1";
+                        approval = "1";
                     }
 
 
                     base_sys_user raw = Clonehelper.Clone<base_sys_user>(_rawHeader);
-                    raw.approval = aproval;
+                    raw.approval = approval;
 
                     string isi_password = raw.password;
                     Nullable<int> isi_endda_password = raw.endda_password;
@@ -80,7 +80,7 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
                         {
 
                             base_sys_user raw_DB = this.Db.base_sys_user.
-                            Where(a => a.user_id == userid && a.approval == aproval).SingleOrDefault();
+                            Where(a => a.user_id == userid && a.approval == approval).SingleOrDefault();
 
                             //jika data didb ada maka sesuaikan data lain yang tidak diperbaharui dilog 
                             if (raw_DB != null)

@@ -469,10 +469,10 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
                 ent.landscape = landscape;
 
                 //cek userid
-                bool ius = CheckUserIdIsExist(landscape, ent.user_id,ref result);
+                bool userExists = CheckUserIdIsExist(landscape, ent.user_id,ref result);
 
                 // A duplicate user ID in this landscape stops creation before any row is added.
-                if(ius == true)
+                if (userExists)
                 {
                     result.Result = ResultType.Failed;
                     result.Message = "User ID " + ent.user_id + " is Exist";
