@@ -14,7 +14,7 @@ using Admin = SoldeVex.ZentaRa.Product.HR.Administration.Implementation.UserAdmi
 namespace UserAdministration.Tests
 {
     /// <summary>
-    /// The rules, branches and error paths that the jobs rest on.
+    /// The rules, branches and error paths that the operations rest on.
     /// </summary>
     public class RuleTests : DatabaseTest
     {

@@ -14,9 +14,9 @@ using Admin = SoldeVex.ZentaRa.Product.HR.Administration.Implementation.UserAdmi
 namespace UserAdministration.Tests
 {
     /// <summary>
-    /// One test for each job the library offers, through the real classes on a new database.
+    /// One test for each operation the library offers, through the real classes on a new database.
     /// </summary>
-    public class JobTests : DatabaseTest
+    public class OperationTests : DatabaseTest
     {
         [Fact]
         public void Create_as_super_admin_writes_a_live_user_that_GetUsers_and_getRoles_find()
