@@ -65,7 +65,7 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
                         entity = query.First();
                         // The copy is taken before DeleteObject, so the caller keeps the row's
                         // values after it leaves the context.
-                        Copydeleted_user = SoldeVex.ZentaRa.Product.Core.BusinessComponent.Clonehelper.Clone<base_sys_user>(entity);
+                        Copydeleted_user = Clonehelper.Clone<base_sys_user>(entity);
 
                         Db.base_sys_user.DeleteObject(entity);
                     }
@@ -75,10 +75,10 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
                 if (isAdmin1)
                 {
                     //INSERT AS APPROVED ACTION = DELETED --------------------
-                    base_sys_user newEntity = SoldeVex.ZentaRa.Product.Core.BusinessComponent.Clonehelper.Clone<base_sys_user>(entity);
+                    base_sys_user newEntity = Clonehelper.Clone<base_sys_user>(entity);
                     // Clearing references lets the clone be added as a new object, not tracked as
                     // the deleted one.
-                    SoldeVex.ZentaRa.Product.Core.BusinessComponent.Clonehelper.ClearEntityReference(newEntity, false);
+                    Clonehelper.ClearEntityReference(newEntity, false);
 
                     Copydeleted_user = newEntity;
 

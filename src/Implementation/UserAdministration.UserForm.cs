@@ -86,7 +86,7 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
                 // If no row matches, usr stays null and the next dereference throws; the catch
                 // turns that into an Error result and the method returns null, so callers must
                 // check Result or null, not catch exceptions.
-                usr = Db.base_sys_user.Where(x => x.approval == @approval && x.user_id == @userid_current_row).FirstOrDefault();
+                usr = Db.base_sys_user.Where(x => x.approval == approval && x.user_id == userid_current_row).FirstOrDefault();
 
                 //trap date format
                 string start = usr.valid_from;
@@ -130,7 +130,7 @@ namespace SoldeVex.ZentaRa.Product.HR.Administration.Implementation
 
             // Only rows with approval "0" are considered. The role comparison runs in memory after
             // AsEnumerable, so it is case-insensitive whatever the database collation is.
-            var dataSysUserRole = Db.base_sys_user_role.Where(a => a.user_id == @useridLogin && a.approval == "0").AsEnumerable().Where(ep => (string.Equals(ep.role_id.ToString(), roleFind, StringComparison.OrdinalIgnoreCase)));
+            var dataSysUserRole = Db.base_sys_user_role.Where(a => a.user_id == useridLogin && a.approval == "0").AsEnumerable().Where(ep => (string.Equals(ep.role_id.ToString(), roleFind, StringComparison.OrdinalIgnoreCase)));
             // With no match the method returns an empty string, never null; on a match it returns
             // the stored role_id with its stored casing, not roleFind.
             if (dataSysUserRole.Count() > 0)
